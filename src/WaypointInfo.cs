@@ -1,0 +1,28 @@
+using UnityEngine;
+
+namespace CameraTour {
+    /// <summary>
+    /// Per-waypoint values that replace the camera's pause, speed and rotate speed only while
+    /// overrideMainSettings is set.
+    /// </summary>
+    public class WaypointInfo : MonoBehaviour {
+        
+        void OnDrawGizmos() {
+            Gizmos.color = Color.yellow;
+            Gizmos.DrawSphere(transform.position, 0.6f);
+        }
+
+        [HeaderAttribute("Override Main Settings? (with these)")]
+        public bool overrideMainSettings = false;
+
+        [HeaderAttribute("How long to pause at this waypoint?")]
+        [Range(0, 9999)]
+        public float secondsToPause = 2f;
+
+        [HeaderAttribute("Camera speed approaching this waypoint?")]        
+        public float cameraSpeed = 15f;
+
+        [HeaderAttribute("Rotate speed when approaching this point?")]
+        public float newRotateSpeed = 0.5f;
+    }   
+}
