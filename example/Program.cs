@@ -12,7 +12,6 @@ foreach (Vector3 point in new[] { new Vector3(0, 0, 20), new Vector3(20, 0, 20),
 }
 WaypointInfo info = route.transform.GetChild(1).gameObject.AddComponent<WaypointInfo>();
 info.overrideMainSettings = true;
-info.secondsToPause = 2;
 info.cameraSpeed = 8;
 focus.transform.position = new Vector3(10, 0, 10);
 CameraTourCreator camera = new GameObject("Camera").AddComponent<CameraTourCreator>();
@@ -21,7 +20,6 @@ camera.ObjectToFocus = focus;
 camera.SecondsToPause = 1;
 camera.CamSpeed = 12;
 camera.useSlowMotion = true;
-camera.slowMoDuration = 1;
 if (args.Length > 0) camera.movementType = Enum.Parse<CameraTourCreator.MovementType>(args[0]);
 if (args.Length > 1) camera.rotationType = Enum.Parse<CameraTourCreator.RotationType>(args[1]);
 

@@ -48,9 +48,7 @@ namespace CameraTour {
 		void Start () {	
 			transform_cache = transform;	
 			originalCamSpeed = CamSpeed;
-			// SecondsToPause is overwritten here with originalSecondsToPause, which nothing
-			// assigns, so the inspector value is replaced by 0.
-			SecondsToPause = originalSecondsToPause;
+			originalSecondsToPause = SecondsToPause;
 			originalRotateSpeed = AutoRotateSpeed;
 
 			if(WaypointRoute == null || WaypointRoute.transform.childCount < 1){
@@ -59,11 +57,12 @@ namespace CameraTour {
 			else if(movementType == MovementType.PLAY_RANDOM){
 				cw = WaypointRoute.transform.GetChild(Random.Range(0, WaypointRoute.transform.childCount)).gameObject;
 				UpdateCWWaypointInfo();
+				CamSpeed = lcs;
 			}
 			else {
 				cw = WaypointRoute.transform.GetChild(cwi).gameObject;
 				UpdateCWWaypointInfo();
-
+				CamSpeed = lcs;
 			}
 			// lcs2 holds the speed that StopSlowMotion restores, taken after the first waypoint's
 			// override has been applied.
@@ -79,11 +78,11 @@ namespace CameraTour {
 				WaypointInfo wi = cw.GetComponent<WaypointInfo>();
 				if(wi != null && wi.overrideMainSettings){
 					SecondsToPause = wi.secondsToPause;
-					CamSpeed = wi.cameraSpeed;
+					lcs = wi.cameraSpeed;
 					AutoRotateSpeed = wi.newRotateSpeed;
 				}else{
 					SecondsToPause = originalSecondsToPause;
-					CamSpeed = originalCamSpeed;
+					lcs = originalCamSpeed;
 					AutoRotateSpeed = originalRotateSpeed;
 				}
 			}

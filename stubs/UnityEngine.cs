@@ -10,7 +10,6 @@ namespace UnityEngine {
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static float Distance(Vector3 a, Vector3 b) {
@@ -20,7 +19,7 @@ namespace UnityEngine {
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
 			float distance = Distance(current, target);
 			if (distance <= maxDistanceDelta || distance == 0) return target;
-			return current + (target - current) * (maxDistanceDelta / distance);
+			return target - (target - current) * (1 - maxDistanceDelta / distance);
 		}
 		public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
 	}
@@ -72,8 +71,7 @@ namespace UnityEngine {
 
 	public class Transform {
 		readonly List<Transform> children = new();
-		internal Transform(GameObject gameObject) { this.gameObject = gameObject; }
-		public GameObject gameObject { get; }
+		public GameObject gameObject { get; internal set; }
 		public Vector3 position { get; set; }
 		public Quaternion rotation { get; set; } = new Quaternion(0, 0, 0, 1);
 		public int childCount => children.Count;
@@ -94,7 +92,7 @@ namespace UnityEngine {
 
 	public class GameObject {
 		readonly List<MonoBehaviour> components = new();
-		public GameObject(string name) { this.name = name; transform = new Transform(this); }
+		public GameObject(string name) { this.name = name; transform = new Transform { gameObject = this }; }
 		public readonly string name;
 		public Transform transform { get; }
 		public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
@@ -119,7 +117,6 @@ namespace UnityEngine {
 		static readonly HashSet<MonoBehaviour> started = new();
 		internal static double time;
 
-		/// An empty scene at game time 0.
 		public static void NewScene() {
 			behaviours.Clear(); invokes.Clear(); started.Clear();
 			time = 0;
@@ -161,7 +158,7 @@ namespace UnityEngine {
 	}
 
 	public static class Gizmos {
-		public static Color color { get; set; } = new Color(1, 1, 1, 1);
+		public static Color color { get; set; }
 		public static void DrawSphere(Vector3 center, float radius) => Draw("DrawSphere", center, radius);
 		public static void DrawCube(Vector3 center, Vector3 size) => Draw("DrawCube", center, size);
 		public static void DrawLine(Vector3 from, Vector3 to) => Draw("DrawLine", from, to);

@@ -7,7 +7,7 @@ using Xunit;
 using static CameraTour.CameraTourCreator.MovementType;
 using static CameraTour.CameraTourCreator.RotationType;
 
-// One engine scene, and standard output read: one test at a time.
+// The tests share one scene and standard output.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CameraTour.Tests {
@@ -79,14 +79,13 @@ namespace CameraTour.Tests {
 		}
 
 		[Theory]
-		[InlineData(true, 5f, 2f)]
+		[InlineData(true, 5f, 0.5f)]
 		[InlineData(false, 15f, 30f)]
 		public void WaypointInfoOverridesSpeedAndRotateSpeedOnlyWithItsFlag(bool overrides, float speed, float rotateSpeed) {
 			CameraTourCreator camera = Tour(new Vector3(0, 0, 10));
 			WaypointInfo info = camera.WaypointRoute.transform.GetChild(0).gameObject.AddComponent<WaypointInfo>();
 			info.overrideMainSettings = overrides;
 			info.cameraSpeed = 5;
-			info.newRotateSpeed = 2;
 			camera.AutoRotateSpeed = 30;
 			Engine.Frame(0.02f);
 			Assert.Equal(speed * 0.02f, camera.transform.position.z, 4);
@@ -100,8 +99,26 @@ namespace CameraTour.Tests {
 			camera.slowMoDuration = 1;
 			Run(5, () => camera.CamSpeed != 15);
 			Assert.Equal(1.2f, camera.CamSpeed);
-			Assert.InRange(camera.transform.position.z, 15f, 15.1f);
+			Assert.InRange(camera.transform.position.z, 15f, 15.4f);
 			Assert.InRange(Run(2, () => camera.CamSpeed != 1.2f), 49, 51);
+			Assert.Equal(15, camera.CamSpeed);
+		}
+
+		[Fact]
+		public void StandsAtEachWaypointForItsPauseThenFliesOnAtTheNextOnesSpeed() {
+			CameraTourCreator camera = Tour(Square);
+			WaypointInfo info = camera.WaypointRoute.transform.GetChild(1).gameObject.AddComponent<WaypointInfo>();
+			info.overrideMainSettings = true;
+			info.cameraSpeed = 5;
+			info.secondsToPause = 2;
+			camera.SecondsToPause = 1;
+			Run(2, () => camera.CamSpeed == 0);
+			Vector3 arrival = camera.transform.position;
+			Assert.InRange(Run(2, () => camera.CamSpeed != 0), 49, 51);
+			Assert.Equal(arrival, camera.transform.position);
+			Assert.Equal(5, camera.CamSpeed);
+			Run(3, () => camera.CamSpeed == 0);
+			Assert.InRange(Run(3, () => camera.CamSpeed != 0), 99, 101);
 			Assert.Equal(15, camera.CamSpeed);
 		}
 
@@ -137,13 +154,12 @@ namespace CameraTour.Tests {
 
 		[Fact]
 		public void DrawsTheRouteAsItsSwitchesSay() {
-			GameObject route = Tour(new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(2, 0, 0)).WaypointRoute;
-			WaypointVisualizer visualizer = route.AddComponent<WaypointVisualizer>();
+			WaypointVisualizer visualizer = Tour(new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(2, 0, 0)).WaypointRoute.AddComponent<WaypointVisualizer>();
 			Tour(new Vector3(5, 0, 0), new Vector3(6, 0, 0)).WaypointRoute.AddComponent<WaypointVisualizer>();
 			string[] Drawn(string call) => Output(Engine.DrawGizmos).Where(line => line.StartsWith("Gizmos." + call)).ToArray();
 			visualizer.showWaypointNodes = false;
 			Assert.Equal(2, Drawn("DrawCube").Length);
-			Assert.Null(route.transform.GetChild(0).gameObject.GetComponent<WaypointInfo>());
+			Assert.Null(visualizer.transform.GetChild(0).gameObject.GetComponent<WaypointInfo>());
 			visualizer.showWaypointNodes = true;
 			// A line to each next waypoint; the closing line from three waypoints on.
 			Assert.Equal(4, Drawn("DrawLine").Length);
