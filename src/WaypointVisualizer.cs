@@ -40,9 +40,7 @@ namespace CameraTour {
 							}
 						}				
 						
-						// Lines are drawn only when Draw_As_Loop is set, so clearing it hides the
-						// whole route.
-						if(showRouteInEditor && i > 0 && Draw_As_Loop){
+						if(showRouteInEditor && i > 0){
 							Gizmos.color = color;						
 							Gizmos.DrawLine (transform.GetChild(i-1).position, transform.GetChild(i).position);			
 						}

@@ -164,6 +164,8 @@ namespace CameraTour.Tests {
 			// A line to each next waypoint; the closing line from three waypoints on.
 			Assert.Equal(4, Drawn("DrawLine").Length);
 			Assert.Contains("Gizmos.DrawLine((0.00, 0.00, 0.00), (2.00, 0.00, 0.00))" + Blue, Drawn("DrawLine"));
+			visualizer.Draw_As_Loop = false;
+			Assert.Equal(3, Drawn("DrawLine").Length); // two, and the other route's
 			Assert.Contains("Gizmos.DrawCube((2.00, 0.00, 0.00), (2.00, 2.00, 2.00))" + Blue, Drawn("DrawCube"));
 			// Each drawn node was given a WaypointInfo, which marks it.
 			Assert.Contains("Gizmos.DrawSphere((2.00, 0.00, 0.00), 0.6) color RGBA(1.000, 0.920, 0.016, 1.000)", Drawn("DrawSphere"));
