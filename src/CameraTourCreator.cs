@@ -39,7 +39,6 @@ namespace CameraTour {
 		public float slowMoSpeed = 1.2f;
 		public float slowMoDuration = 5f;
 		bool isSloMo = false;
-		float lcs2;
 		
 		float d = 6.0f;
 		GameObject cw; // Current Waypoint
@@ -64,9 +63,6 @@ namespace CameraTour {
 				UpdateCWWaypointInfo();
 				CamSpeed = lcs;
 			}
-			// lcs2 holds the speed that StopSlowMotion restores, taken after the first waypoint's
-			// override has been applied.
-			lcs2 = CamSpeed;
 		}
 
 		/// <summary>
@@ -96,7 +92,7 @@ namespace CameraTour {
 				}else{
 					// isSloMo stops this from firing again every frame while inside sloMoDistance,
 					// which would queue further StopSlowMotion calls.
-					if(useSlowMotion && cw != null && !isSloMo && Vector3.Distance(cw.transform.position, transform_cache.position) <= sloMoDistance){
+					if(useSlowMotion && cw != null && !isSloMo && CamSpeed != 0 && Vector3.Distance(cw.transform.position, transform_cache.position) <= sloMoDistance){
 						isSloMo = true;
 						CamSpeed = slowMoSpeed;
 						Invoke("StopSlowMotion", slowMoDuration);
@@ -157,10 +153,8 @@ namespace CameraTour {
 		}
 
 		void StopSlowMotion () {
-			// Restoring lcs as well keeps a pending playCam from bringing back the slow-motion
-			// speed.
-			CamSpeed = lcs2;
-			lcs = lcs2;
+			// During a pause, playCam restores lcs, the current waypoint's speed.
+			if(CamSpeed != 0) CamSpeed = lcs;
 			isSloMo = false;
 		}
 	}	

@@ -93,15 +93,17 @@ namespace CameraTour.Tests {
 		}
 
 		[Fact]
-		public void SlowMotionStartsWithinSloMoDistanceAndLastsSlowMoDuration() {
-			CameraTourCreator camera = Tour(new Vector3(0, 0, 20));
+		public void SlowMotionStartsWithinSloMoDistanceButNotInAPauseAndLastsSlowMoDuration() {
+			CameraTourCreator camera = Tour(new Vector3(0, 0, 20), new Vector3(0, 0, 22));
 			camera.useSlowMotion = true;
-			camera.slowMoDuration = 1;
+			camera.slowMoDuration = camera.SecondsToPause = 1;
 			Run(5, () => camera.CamSpeed != 15);
 			Assert.Equal(1.2f, camera.CamSpeed);
 			Assert.InRange(camera.transform.position.z, 15f, 15.4f);
 			Assert.InRange(Run(2, () => camera.CamSpeed != 1.2f), 49, 51);
 			Assert.Equal(15, camera.CamSpeed);
+			Run(5, () => camera.CamSpeed == 0);
+			Assert.InRange(Run(2, () => camera.CamSpeed != 0), 49, 51);
 		}
 
 		[Fact]
