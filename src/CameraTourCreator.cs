@@ -134,7 +134,7 @@ namespace CameraTour {
 					transform_cache.rotation = Quaternion.Slerp(transform_cache.rotation, rot, Time.deltaTime * d);
 				}
 
-				if (rotationType == RotationType.FOCUS_EACH_WAYPOINT){
+				if (rotationType == RotationType.FOCUS_EACH_WAYPOINT && cw != null){
 					Quaternion rot = Quaternion.LookRotation(cw.transform.position - transform_cache.position); 
 					transform_cache.rotation = Quaternion.Slerp(transform_cache.rotation, rot, Time.deltaTime * AutoRotateSpeed);
 				}
