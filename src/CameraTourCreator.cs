@@ -9,7 +9,7 @@ namespace CameraTour {
 	/// </summary>
 	public class CameraTourCreator : CameraTourCreatorBase {					
 		Transform transform_cache;
-		[HeaderAttribute("WAYPOINT ROUTE SETTINGS")]
+		[Header("WAYPOINT ROUTE SETTINGS")]
 		public GameObject WaypointRoute;
 		[Range(0, 9999)]
 		public float SecondsToPause;
@@ -17,7 +17,7 @@ namespace CameraTour {
 		[Range(0,100)]
 		public float WaypointStopDist = 1f;
 		
-		[HeaderAttribute("WAYPOINT MOTION SETTINGS")]
+		[Header("WAYPOINT MOTION SETTINGS")]
 		public MovementType movementType;	
 		[Range(0, 9999)]	
 		public float CamSpeed = 15f;
@@ -25,7 +25,7 @@ namespace CameraTour {
 		float 		lcs; /// needed for pause method
 	 	public enum MovementType { PLAY_LOOP, PLAY_ONCE, PLAY_RANDOM }
 				
-		[HeaderAttribute("ROTATION SETTINGS")]
+		[Header("ROTATION SETTINGS")]
 		public RotationType rotationType = RotationType.AUTO_Y_ROTATE;				
 		public enum RotationType { OBJECT_FOCUS, AUTO_Y_ROTATE, FOCUS_EACH_WAYPOINT }
 		[Range(0, 999)]
@@ -33,7 +33,7 @@ namespace CameraTour {
 		float originalRotateSpeed = 5f;
 		public GameObject ObjectToFocus;
 		
-		[HeaderAttribute("SLOW MOTION SETTINGS")]
+		[Header("SLOW MOTION SETTINGS")]
 		public bool useSlowMotion = false;
 		public float sloMoDistance = 5f;
 		public float slowMoSpeed = 1.2f;

@@ -12,17 +12,17 @@ namespace CameraTour {
             Gizmos.DrawSphere(transform.position, 0.6f);
         }
 
-        [HeaderAttribute("Override Main Settings? (with these)")]
+        [Header("Override Main Settings? (with these)")]
         public bool overrideMainSettings = false;
 
-        [HeaderAttribute("How long to pause at this waypoint?")]
+        [Header("How long to pause at this waypoint?")]
         [Range(0, 9999)]
         public float secondsToPause = 2f;
 
-        [HeaderAttribute("Camera speed approaching this waypoint?")]        
+        [Header("Camera speed approaching this waypoint?")]        
         public float cameraSpeed = 15f;
 
-        [HeaderAttribute("Rotate speed when approaching this point?")]
+        [Header("Rotate speed when approaching this point?")]
         public float newRotateSpeed = 0.5f;
     }   
 }
