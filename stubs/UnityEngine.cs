@@ -18,7 +18,7 @@ namespace UnityEngine {
 		}
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
 			float distance = Distance(current, target);
-			if (distance <= maxDistanceDelta || distance == 0) return target;
+			if (distance <= maxDistanceDelta) return target;
 			return target - (target - current) * (1 - maxDistanceDelta / distance);
 		}
 		public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
