@@ -22,7 +22,7 @@ namespace CameraTour {
 		[Range(0, 9999)]	
 		public float CamSpeed = 15f;
 		float originalCamSpeed = 15f;
-		float 		lcs; /// needed for pause method
+		float resumeSpeed; // needed for pause method
 	 	public enum MovementType { PLAY_LOOP, PLAY_ONCE, PLAY_RANDOM }
 				
 		[Header("ROTATION SETTINGS")]
@@ -56,12 +56,12 @@ namespace CameraTour {
 			else if(movementType == MovementType.PLAY_RANDOM){
 				cw = WaypointRoute.transform.GetChild(Random.Range(0, WaypointRoute.transform.childCount)).gameObject;
 				UpdateCWWaypointInfo();
-				CamSpeed = lcs;
+				CamSpeed = resumeSpeed;
 			}
 			else {
 				cw = WaypointRoute.transform.GetChild(cwi).gameObject;
 				UpdateCWWaypointInfo();
-				CamSpeed = lcs;
+				CamSpeed = resumeSpeed;
 			}
 		}
 
@@ -74,11 +74,11 @@ namespace CameraTour {
 				WaypointInfo wi = cw.GetComponent<WaypointInfo>();
 				if(wi != null && wi.overrideMainSettings){
 					SecondsToPause = wi.secondsToPause;
-					lcs = wi.cameraSpeed;
+					resumeSpeed = wi.cameraSpeed;
 					AutoRotateSpeed = wi.newRotateSpeed;
 				}else{
 					SecondsToPause = originalSecondsToPause;
-					lcs = originalCamSpeed;
+					resumeSpeed = originalCamSpeed;
 					AutoRotateSpeed = originalRotateSpeed;
 				}
 			}
@@ -142,19 +142,19 @@ namespace CameraTour {
 		}
 		
 		void playCam(){
-			CamSpeed = lcs;
+			CamSpeed = resumeSpeed;
 		}
 			
 		void stopCam() {			
-			// lcs keeps the speed so playCam can restore it after SecondsToPause seconds.
-			lcs = CamSpeed;
+			// resumeSpeed keeps the speed so playCam can restore it after SecondsToPause seconds.
+			resumeSpeed = CamSpeed;
 			CamSpeed = 0;
 			Invoke("playCam", SecondsToPause);
 		}
 
 		void StopSlowMotion () {
-			// During a pause, playCam restores lcs, the current waypoint's speed.
-			if(CamSpeed != 0) CamSpeed = lcs;
+			// During a pause, playCam restores resumeSpeed, the current waypoint's speed.
+			if(CamSpeed != 0) CamSpeed = resumeSpeed;
 			isSloMo = false;
 		}
 	}	
