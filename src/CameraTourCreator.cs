@@ -40,7 +40,7 @@ namespace CameraTour {
 		public float slowMoDuration = 5f;
 		bool isSloMo = false;
 		
-		float d = 6.0f;
+		float focusSpeed = 6.0f;
 		GameObject cw; // Current Waypoint
 		int cwi = 0; // current waypoint index
 				
@@ -131,7 +131,7 @@ namespace CameraTour {
 						return;
 					}
 					Quaternion rot = Quaternion.LookRotation(ObjectToFocus.transform.position - transform_cache.position); 
-					transform_cache.rotation = Quaternion.Slerp(transform_cache.rotation, rot, Time.deltaTime * d);
+					transform_cache.rotation = Quaternion.Slerp(transform_cache.rotation, rot, Time.deltaTime * focusSpeed);
 				}
 
 				if (rotationType == RotationType.FOCUS_EACH_WAYPOINT && cw != null){
